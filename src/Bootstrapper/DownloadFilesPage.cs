@@ -42,7 +42,7 @@ namespace Bootstrapper
         /// </summary>
         async Task<List<string>> Download()
         {
-            fileListDownloadControl.FileListUrl = "https://downloads.example/www/cgi/fluidsim/cab_download6.pl?files=";
+            fileListDownloadControl.FileListUrl = Properties.Settings.Default.CabFileListUrl;
             if (WizardFrame.installHydVideos)
             {
                 foreach(var cabFileName in WizardFrame.videoCabFilesHyd)

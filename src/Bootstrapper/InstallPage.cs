@@ -310,16 +310,15 @@ namespace Bootstrapper
 
                     // The MSI size is only added once per install attempt; nextButton_Click resets
                     // the flag and the total. A second extraction in the same attempt, as after
-                    // the repair reinstall, takes the else branch and fails with
-                    // WRITE_TMPFILE_FAILED.
-                    if (!msiSizeCounted  &&  File.Exists(msiPath))
+                    // the repair reinstall, is not counted again.
+                    if (!File.Exists(msiPath))
+                    {
+                        success = false;
+                    }
+                    else if (!msiSizeCounted)
                     {
                         msiSizeCounted = true;
                         totalMsiAndCabFilesize += new FileInfo(msiPath).Length;
-                    }
-                    else
-                    {
-                        success = false;
                     }
                 }
                 catch

@@ -1518,7 +1518,7 @@ namespace Bootstrapper
             // This runs only when the product GUID is already known to Windows Installer. It must
             // come after DetermineDefaultInstallDirectories, because it probes the registry
             // folders that method fills.
-            if (MSI.MsiGetProductInfo(productGuid, MSI.INSTALLPROPERTY_ASSIGNMENTTYPE, out assignmentType) == MSI.ERROR_SUCCESS)
+            if (MSI.MsiGetProductInfo(productGuid, MSI.INSTALLPROPERTY_ASSIGNMENTTYPE, out assignmentType) == MSI.ERROR_CODE.ERROR_SUCCESS)
             {
                 insToolInfo = true;
                 // Assignment type "0" is a per-user install, and any other value is treated as all
@@ -1530,7 +1530,7 @@ namespace Bootstrapper
             // If the version cannot be read, neither installedProductVersion nor
             // dirOfInstalledProduct is set. The remove-first comparison in the constructor then
             // does not trigger.
-            if (MSI.MsiGetProductInfo(productGuid, MSI.INSTALLPROPERTY_VERSIONSTRING, out version) != MSI.ERROR_SUCCESS)
+            if (MSI.MsiGetProductInfo(productGuid, MSI.INSTALLPROPERTY_VERSIONSTRING, out version) != MSI.ERROR_CODE.ERROR_SUCCESS)
                 return;
 
             try
@@ -1701,7 +1701,7 @@ namespace Bootstrapper
 
                     // The uninstall's result decides whether the product still counts as installed
                     // for the checks further down.
-                    if (InstallPage.UninstallProduct(cl_basic_ui ? MSI.MODE.BASIC : MSI.MODE.QUITE_MODE) == 0)
+                    if (InstallPage.UninstallProduct(cl_basic_ui ? MSI.MODE.ONLY_PROGRESS : MSI.MODE.SILENT) == 0)
                     {
                         productInstalled = false;
                         installedProductVersion = null;
@@ -1761,7 +1761,7 @@ namespace Bootstrapper
                 // first.
                 if (!allUsersInstallation && !string.IsNullOrWhiteSpace(installdir) && productInstalled && installedProductVersion != null)
                 { // need to uninstall allusers installation
-                    InstallPage.UninstallProduct(cl_basic_ui ? MSI.MODE.BASIC : MSI.MODE.QUITE_MODE);
+                    InstallPage.UninstallProduct(cl_basic_ui ? MSI.MODE.ONLY_PROGRESS : MSI.MODE.SILENT);
                     productInstalled = false;
                 }
 
@@ -1773,7 +1773,7 @@ namespace Bootstrapper
                 // Cab files must be in place before the package is installed.
                 InstallPage.CopyCabFiles();
 
-                if (InstallPage.InstallProduct(cl_basic_ui ? MSI.MODE.BASIC : MSI.MODE.QUITE_MODE, out msiErrorCode) != InstallPage.InstallationResult.SUCCESSFUL || msiErrorCode != 0)
+                if (InstallPage.InstallProduct(cl_basic_ui ? MSI.MODE.ONLY_PROGRESS : MSI.MODE.SILENT, out msiErrorCode) != InstallPage.InstallationResult.SUCCESSFUL || msiErrorCode != 0)
                 {
                     string installFailedMessage = GetTranslation("~MSI_InstallationFailed");
                     MessageBox.Show(installFailedMessage, frame.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -1794,11 +1794,11 @@ namespace Bootstrapper
                 // files were corrupted --> reinstall
 
                 // first uninstall
-                InstallPage.UninstallProduct(cl_basic_ui ? MSI.MODE.BASIC : MSI.MODE.QUITE_MODE);
+                InstallPage.UninstallProduct(cl_basic_ui ? MSI.MODE.ONLY_PROGRESS : MSI.MODE.SILENT);
                 productInstalled = false;
 
                 // now again install
-                if (InstallPage.InstallProduct(cl_basic_ui ? MSI.MODE.BASIC : MSI.MODE.QUITE_MODE, out msiErrorCode) != InstallPage.InstallationResult.SUCCESSFUL || msiErrorCode != 0)
+                if (InstallPage.InstallProduct(cl_basic_ui ? MSI.MODE.ONLY_PROGRESS : MSI.MODE.SILENT, out msiErrorCode) != InstallPage.InstallationResult.SUCCESSFUL || msiErrorCode != 0)
                 {
                     string installFailedMessage = GetTranslation("~MSI_InstallationFailed");
                     MessageBox.Show(installFailedMessage, frame.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -1928,8 +1928,8 @@ namespace Bootstrapper
 
             // The second server is queried only when the first fails. If both fail the result is
             // -1 and value stays null.
-            if (QueryAS_Server("https://www.shop-server.example/www/cgi/get_attribute_value.pl?", "name=" + attribute, timeout_ms, out response) < 0
-                 && QueryAS_Server("https://www.shop-server-us.example/cgi/get_attribute_value.pl?", "name=" + attribute, timeout_ms, out response) < 0)
+            if (QueryAS_Server(Properties.Settings.Default.AttributeServerUrl, "name=" + attribute, timeout_ms, out response) < 0
+                 && QueryAS_Server(Properties.Settings.Default.AttributeServerUrlUS, "name=" + attribute, timeout_ms, out response) < 0)
                 return -1;
 
             value = response;

@@ -12,5 +12,32 @@ namespace Bootstrapper.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://downloads.example/www/cgi/fluidsim/cab_download6.pl?files=")]
+        public string CabFileListUrl {
+            get {
+                return ((string)(this["CabFileListUrl"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://www.shop-server.example/www/cgi/get_attribute_value.pl?")]
+        public string AttributeServerUrl {
+            get {
+                return ((string)(this["AttributeServerUrl"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://www.shop-server-us.example/cgi/get_attribute_value.pl?")]
+        public string AttributeServerUrlUS {
+            get {
+                return ((string)(this["AttributeServerUrlUS"]));
+            }
+        }
     }
 }

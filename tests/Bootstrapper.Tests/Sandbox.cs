@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+
+namespace Bootstrapper.Tests
+{
+    /// <summary>
+    /// A machine of its own for one test: HOME (HKCU registry, product records, desktop), the
+    /// HKLM registry (MONO_REGISTRY_PATH), the temp folder and a copy of the built program (out/)
+    /// with its stand-ins, started as the README starts it.
+    /// </summary>
+    public sealed class Sandbox : IDisposable
+    {
+        public const string ProductCode = "{0F2D5A7C-1B3E-4C5D-9E6F-7A8B9C0D1E2F}";
+        public const string RuntimeKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\WIBU-SYSTEMS\CodeMeter\Server\CurrentVersion";
+
+        public static readonly string RepoRoot = FindRepoRoot();
+        public readonly string Root, Home, Temp, App;
+        public readonly Dictionary<string, string> Settings = new Dictionary<string, string>();
+
+        public Sandbox(bool supportMsi = false)
+        {
+            Root = Path.Combine(Path.GetTempPath(), "bootstrapper-test-" + Guid.NewGuid().ToString("N"));
+            Home = Path.Combine(Root, "home");
+            Temp = Path.Combine(Root, "tmp");
+            App = Path.Combine(Root, "app");
+            Directory.CreateDirectory(Home);
+            Directory.CreateDirectory(Temp);
+            CopyFolder(Path.Combine(RepoRoot, "out"), App);
+            if (supportMsi)
+                CopyFolder(Path.Combine(RepoRoot, "stubs", "cabs"), Path.Combine(App, "Support", "Msi"));
+        }
+
+        public string Output { get; private set; }
+
+        /// <summary>The program itself: mono Bootstrapper.exe args.</summary>
+        public int Setup(params string[] args)
+        {
+            return Run(Path.Combine(App, "Bootstrapper.exe"), args);
+        }
+
+        /// <summary>A wizard session driven by Scenarios (mono Bootstrapper.Tests.exe name args).</summary>
+        public int Scenario(string name, params string[] args)
+        {
+            var settings = Settings.Select(s => "setting:" + s.Key + "=" + s.Value);
+            return Run(typeof(Sandbox).Assembly.Location, new[] { name }.Concat(args).Concat(settings).ToArray());
+        }
+
+        /// <summary>What a scenario reported as "name=value", the last one.</summary>
+        public string Reported(string name)
+        {
+            return Output.Split('\n').Where(l => l.StartsWith(name + "=")).Select(l => l.Substring(name.Length + 1).TrimEnd('\r')).LastOrDefault();
+        }
+
+        int Run(string exe, string[] args)
+        {
+            var info = new ProcessStartInfo("mono", Quote(exe) + " " + string.Join(" ", args.Select(Quote)))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            info.EnvironmentVariables["HOME"] = Home;
+            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Root, "registry");
+            info.EnvironmentVariables["TMPDIR"] = Temp;
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            info.EnvironmentVariables["FONTCONFIG_FILE"] = Path.Combine(RepoRoot, "stubs", "fonts.conf");
+            info.EnvironmentVariables["PATH"] = Path.Combine(App, "stubs") + ":" + Environment.GetEnvironmentVariable("PATH");
+
+            var output = new StringBuilder();
+            using (Process process = new Process { StartInfo = info })
+            {
+                process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+                process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+                process.Start();
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
+                if (!process.WaitForExit(180000))
+                {
+                    process.Kill();
+                    output.AppendLine("TIMEOUT");
+                }
+                process.WaitForExit();
+                Output = output.ToString();
+                return process.ExitCode;
+            }
+        }
+
+        /// <summary>The msiexec stand-in's record of the product, null when none.</summary>
+        public Dictionary<string, string> ProductRecord()
+        {
+            string path = Path.Combine(Home, ".local/share/msi-standin", ProductCode);
+            if (!File.Exists(path))
+                return null;
+            return File.ReadAllLines(path).Where(l => l.Contains("=")).ToDictionary(l => l.Substring(0, l.IndexOf('=')), l => l.Substring(l.IndexOf('=') + 1));
+        }
+
+        /// <summary>A value of this sandbox's registry (Mono keeps it as XML files).</summary>
+        public string RegistryValue(string key, string name)
+        {
+            string[] parts = key.Split('\\');
+            string hive = parts[0] == "HKEY_CURRENT_USER" ? Path.Combine(Home, ".mono", "registry", "CurrentUser") : Path.Combine(Root, "registry", "LocalMachine");
+            string file = Path.Combine(hive, Path.Combine(parts.Skip(1).Select(p => p.ToLowerInvariant()).ToArray()), "values.xml");
+            if (!File.Exists(file))
+                return null;
+            return XDocument.Load(file).Root.Elements("value").Where(v => (string)v.Attribute("name") == name).Select(v => v.Value).FirstOrDefault();
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(Root, true); } catch (IOException) { }
+        }
+
+        static string Quote(string arg)
+        {
+            return "\"" + arg.Replace("\"", "\\\"") + "\"";
+        }
+
+        static void CopyFolder(string from, string to)
+        {
+            foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
+                Directory.CreateDirectory(dir.Replace(from, to));
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+                File.Copy(file, file.Replace(from, to));
+            foreach (string script in Directory.GetFiles(to, "msiexec.exe", SearchOption.AllDirectories))
+                Process.Start("chmod", "+x " + Quote(script)).WaitForExit();
+        }
+
+        static string FindRepoRoot()
+        {
+            string dir = Path.GetDirectoryName(typeof(Sandbox).Assembly.Location);
+            while (dir != null && !File.Exists(Path.Combine(dir, "out", "Bootstrapper.exe")))
+                dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+    }
+}

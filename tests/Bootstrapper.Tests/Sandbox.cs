@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Xml.Linq;
 
 namespace Bootstrapper.Tests
@@ -43,11 +42,20 @@ namespace Bootstrapper.Tests
             return Run(Path.Combine(App, "Bootstrapper.exe"), args);
         }
 
+        /// <summary>The program, with each message box it shows answered by Return.</summary>
+        public int SetupAnsweringMessages(params string[] args)
+        {
+            answerMessages = true;
+            return Setup(args);
+        }
+
+        bool answerMessages;
+
         /// <summary>A wizard session driven by Scenarios (mono Bootstrapper.Tests.exe name args).</summary>
         public int Scenario(string name, params string[] args)
         {
             var settings = Settings.Select(s => "setting:" + s.Key + "=" + s.Value);
-            return Run(typeof(Sandbox).Assembly.Location, new[] { name }.Concat(args).Concat(settings).ToArray());
+            return Run(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Bootstrapper.Tests.exe"), new[] { name }.Concat(args).Concat(settings).ToArray());
         }
 
         /// <summary>What a scenario reported as "name=value", the last one.</summary>
@@ -58,12 +66,12 @@ namespace Bootstrapper.Tests
 
         int Run(string exe, string[] args)
         {
-            var info = new ProcessStartInfo("mono", Quote(exe) + " " + string.Join(" ", args.Select(Quote)))
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-            };
+            // Scenarios report to a file: the programs they start (the sample product) inherit
+            // standard output and would hold a pipe open.
+            string report = Path.Combine(Root, "report.txt");
+            File.Delete(report);
+            var info = new ProcessStartInfo("mono", Quote(exe) + " " + string.Join(" ", args.Select(Quote))) { UseShellExecute = false };
+            info.EnvironmentVariables["SCENARIO_REPORT"] = report;
             info.EnvironmentVariables["HOME"] = Home;
             info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Root, "registry");
             info.EnvironmentVariables["TMPDIR"] = Temp;
@@ -71,22 +79,15 @@ namespace Bootstrapper.Tests
             info.EnvironmentVariables["FONTCONFIG_FILE"] = Path.Combine(RepoRoot, "stubs", "fonts.conf");
             info.EnvironmentVariables["PATH"] = Path.Combine(App, "stubs") + ":" + Environment.GetEnvironmentVariable("PATH");
 
-            var output = new StringBuilder();
-            using (Process process = new Process { StartInfo = info })
+            using (Process process = Process.Start(info))
             {
-                process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
-                process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
-                process.Start();
-                process.BeginOutputReadLine();
-                process.BeginErrorReadLine();
-                if (!process.WaitForExit(180000))
-                {
+                for (int waited = 0; answerMessages && !process.WaitForExit(1000) && waited < 60; waited++)
+                    Process.Start("xdotool", "key Return").WaitForExit();
+                bool ended = process.WaitForExit(180000);
+                if (!ended)
                     process.Kill();
-                    output.AppendLine("TIMEOUT");
-                }
-                process.WaitForExit();
-                Output = output.ToString();
-                return process.ExitCode;
+                Output = (File.Exists(report) ? File.ReadAllText(report) : "") + (ended ? "" : "TIMEOUT\n");
+                return ended ? process.ExitCode : -1;
             }
         }
 
@@ -110,8 +111,30 @@ namespace Bootstrapper.Tests
             return XDocument.Load(file).Root.Elements("value").Where(v => (string)v.Attribute("name") == name).Select(v => v.Value).FirstOrDefault();
         }
 
+        /// <summary>Whether a program started from this sandbox (e.g. the sample product) runs.</summary>
+        public bool IsRunning(string file)
+        {
+            return ProcessesOf(file).Any();
+        }
+
+        IEnumerable<int> ProcessesOf(string file)
+        {
+            foreach (string dir in Directory.GetDirectories("/proc"))
+            {
+                int pid;
+                string cmdline = null;
+                if (!int.TryParse(Path.GetFileName(dir), out pid))
+                    continue;
+                try { cmdline = File.ReadAllText(Path.Combine(dir, "cmdline")); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+                if (cmdline != null && cmdline.Contains(Root) && cmdline.Contains(file))
+                    yield return pid;
+            }
+        }
+
         public void Dispose()
         {
+            foreach (int pid in ProcessesOf(Root).ToList())
+                try { Process.GetProcessById(pid).Kill(); } catch (ArgumentException) { } catch (InvalidOperationException) { }
             try { Directory.Delete(Root, true); } catch (IOException) { }
         }
 
@@ -133,7 +156,7 @@ namespace Bootstrapper.Tests
 
         static string FindRepoRoot()
         {
-            string dir = Path.GetDirectoryName(typeof(Sandbox).Assembly.Location);
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
             while (dir != null && !File.Exists(Path.Combine(dir, "out", "Bootstrapper.exe")))
                 dir = Path.GetDirectoryName(dir);
             return dir;

@@ -98,12 +98,15 @@ namespace Bootstrapper.Tests
             Next();
             InstallRuntimeIfAsked();
             Next();                              // full installation
-            if (args.Length > 3)
+            if (Current is SpecifyLicenseServerPage)
             {
-                Click("option2RadioButton");
-                Type("serverTextBox", args[3]);
+                if (args.Length > 3)
+                {
+                    Click("option2RadioButton");
+                    Type("serverTextBox", args[3]);
+                }
+                Next();
             }
-            Next();
             Click(args[2] == "allusers" ? "option1RadioButton" : "option2RadioButton");
             Next();
             Type("destFolderTextBox", args[0]);
@@ -320,7 +323,7 @@ namespace Bootstrapper.Tests
 
         static void Report(string name, string value)
         {
-            Console.WriteLine(name + "=" + (value ?? "").Replace("\n", " / ").Replace("\r", ""));
+            System.IO.File.AppendAllText(Environment.GetEnvironmentVariable("SCENARIO_REPORT"), name + "=" + (value ?? "").Replace("\n", " / ").Replace("\r", "") + "\n");
         }
 
         static void WaitFor(Func<bool> condition, int seconds)

@@ -1,0 +1,135 @@
+extern alias standin;
+using System;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using EvsaZa;
+using FileListDownloadCtrl;
+using FTCrypt;
+using Xunit;
+
+namespace Bootstrapper.Tests
+{
+    /// <summary>
+    /// The rules that the jobs rest on, part by part.
+    /// </summary>
+    public class PartsTests
+    {
+        static readonly Language german = new Language("Deutsch", "German", "de", "de-de", "DE");
+        static readonly Language english = new Language("English", "English", "en", "en-us", "ENUS");
+
+        [Fact]
+        public void TranslationFallsBackToEnglishThenToTheKey()
+        {
+            var table = new TranslationTable(new[] { german, english });
+            table.InitTranslations(new MemoryStream(Encoding.UTF8.GetBytes(
+                "<texts><text key='~A'><ENUS>a</ENUS><DE>ä</DE></text><text key='~B'><ENUS>b</ENUS></text></texts>")));
+
+            Assert.Same(english, table.currentLanguage);
+            table.SetCurrentLanguage("DE");
+            Assert.Equal("ä", table.GetTranslation("~A"));
+            Assert.Equal("b", table.GetTranslation("~B"));
+            Assert.Equal("~C", table.GetTranslation("~C"));
+            table.SetCurrentLanguage("XX");
+            Assert.Same(german, table.currentLanguage);
+        }
+
+        [Fact]
+        public void EncryptedTextIsHexAndOnlyTheSamePasswordDecryptsIt()
+        {
+            string cipher = Encryptor.EncryptText("ABCDE-FGHIJ", "secret");
+            Assert.Matches("^[0-9A-F]+$", cipher);
+            Assert.Equal("ABCDE-FGHIJ", Encryptor.DecryptText(cipher, "secret"));
+            Assert.ThrowsAny<CryptographicException>(() => Encryptor.DecryptText(cipher, "other"));
+        }
+
+        [Fact]
+        public void RuntimeAddressComesFromTheAttributeServerElseTheFallback()
+        {
+            var settings = (ApplicationSettingsBase)typeof(WizardFrame).Assembly.GetType("Bootstrapper.Properties.Settings").GetProperty("Default").GetValue(null);
+            WizardFrame.translationTable = new TranslationTable(new[] { german, english });
+            WizardFrame.translationTable.SetCurrentLanguage("DE");
+            var server = new standin::StandIn.Server(Path.GetTempPath(), WizardTests.FreePort(), 0);
+            server.Start();
+            try
+            {
+                settings["AttributeServerUrl"] = server.BaseUrl + "www/cgi/get_attribute_value.pl?";
+                Assert.Equal("https://runtime-download.example/de/", WizardFrame.FindCodemeterRuntimeUrl());
+            }
+            finally
+            {
+                server.Stop();
+            }
+            settings["AttributeServerUrlUS"] = settings["AttributeServerUrl"];
+            Assert.Equal("https://www.wibu.com", WizardFrame.FindCodemeterRuntimeUrl());
+        }
+
+        [Fact]
+        public void ADownloadResumesFromThePartFile()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            byte[] content = File.ReadAllBytes(Path.Combine(Sandbox.RepoRoot, "stubs", "cabs", "videos_hyd.cab"));
+            File.WriteAllBytes(Path.Combine(folder, "file.cab"), content);
+            string target = Path.Combine(folder, "downloaded.cab");
+            File.WriteAllBytes(target + ".part", content.Take(10000).ToArray());
+
+            var server = new standin::StandIn.Server(folder, WizardTests.FreePort(), 0);
+            server.Start();
+            try
+            {
+                using (var downloader = new FileDownloader())
+                {
+                    bool resumed = false;
+                    downloader.ResumablityChanged += (s, e) => resumed = e.ResumeSupported;
+                    Assert.True(downloader.DownloadFileAsync(server.BaseUrl + "files/file.cab", target, CancellationToken.None).Result);
+                    Assert.True(resumed);
+                }
+                Assert.Equal(content, File.ReadAllBytes(target));
+                Assert.False(File.Exists(target + ".part"));
+            }
+            finally
+            {
+                server.Stop();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void WritePermissionIsRefusedWhereNoFolderCanBeMade()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Assert.True(Tools.HasDirectoryWritePermission(Path.Combine(folder, "a", "b")));
+            File.WriteAllText(Path.Combine(folder, "file"), "");
+            Assert.False(Tools.HasDirectoryWritePermission(Path.Combine(folder, "file", "sub")));
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void NumbersAndProcessResults()
+        {
+            Assert.Equal(24, Tools.String2Int(" 24 "));
+            Assert.Equal(0, Tools.String2Int("many"));
+            Assert.Equal(3, Tools.StartProcess("/bin/sh", "-c \"exit 3\"", true, 10000));
+            Assert.Equal(-2, Tools.StartProcess("/bin/sleep", "5", true, 100));
+            Assert.Equal(-1, Tools.StartProcess("/nonexistent/program", "", true, 1000));
+        }
+
+        [Fact]
+        public void TheFingerprintFailsWithoutWmiAndADamagedOneIsRejected()
+        {
+            byte[] hash = new byte[WMI.HashLength];
+            Assert.NotEqual(0, WMI.CalcWmiHash(hash, 1, 0, null));   // Mono has no WMI
+
+            WMI.HexStringToHash("01" + new string('7', 2 * WMI.HashLength - 2), hash);
+            Assert.Equal(1, WMI.GetVersionOfHash(hash));
+            Assert.False(WMI.CheckWmiHash(hash));
+            Assert.Equal("01" + new string('7', 2 * WMI.HashLength - 2), WMI.HashToHexString(hash));
+            WMI.HexStringToHash("not hex", hash);
+            Assert.Equal(0, WMI.GetVersionOfHash(hash));
+        }
+    }
+}

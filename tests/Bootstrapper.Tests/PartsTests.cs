@@ -68,7 +68,7 @@ namespace Bootstrapper.Tests
         }
 
         [Fact]
-        public void ADownloadResumesFromThePartFile()
+        public async System.Threading.Tasks.Task ADownloadResumesFromThePartFile()
         {
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
@@ -85,7 +85,7 @@ namespace Bootstrapper.Tests
                 {
                     bool resumed = false;
                     downloader.ResumablityChanged += (s, e) => resumed = e.ResumeSupported;
-                    Assert.True(downloader.DownloadFileAsync(server.BaseUrl + "files/file.cab", target, CancellationToken.None).Result);
+                    Assert.True(await downloader.DownloadFileAsync(server.BaseUrl + "files/file.cab", target, CancellationToken.None));
                     Assert.True(resumed);
                 }
                 Assert.Equal(content, File.ReadAllBytes(target));

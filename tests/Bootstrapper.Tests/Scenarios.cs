@@ -132,7 +132,7 @@ namespace Bootstrapper.Tests
             Pump(500);
         }
 
-        // 4, 5: update through the welcome page; with /x the uninstall
+        // 4, 5: update through the welcome page (usb, opc: install them); with /x the uninstall
         static void update(string[] args)
         {
             if (Current is WelcomePage)
@@ -143,6 +143,13 @@ namespace Bootstrapper.Tests
             while (!(Current is InstallPage))
             {
                 Report("shown", Current.headerLabel().Text);
+                if (Current is InstallEasyPortDriverPage || Current is InstallOpcDiscoveryServerPage)
+                {
+                    string name = Current is InstallEasyPortDriverPage ? "usb" : "opc";
+                    Report(name, Find<RadioButton>("option1RadioButton").Checked ? "install" : "skip");
+                    if (args.Contains(name))
+                        Click("option1RadioButton");
+                }
                 Next();
             }
             RunInstallPage();
@@ -196,9 +203,12 @@ namespace Bootstrapper.Tests
             Report("page", Current.GetType().Name);
         }
 
-        // 9: download: the videos and presentations are fetched, Previous pauses, Next resumes
+        // 3: download: the videos and presentations are fetched, Previous pauses, Next resumes;
+        // a file that fails its check is fetched again (retry)
         static void download(string[] args)
         {
+            if (args.Contains("retry"))
+                answers.Enqueue(DialogResult.Retry);
             Click("button0");
             Click("acceptCheckBox");
             Next();

@@ -103,10 +103,17 @@ namespace Bootstrapper.Tests
             using (var sandbox = new Sandbox())
             {
                 Assert.True(sandbox.Setup("/q", "installdir=" + Path.Combine(sandbox.Root, "inst"), "nocodemeter=1") == 0, sandbox.Output);
-                Assert.True(sandbox.Scenario("update") == 0, sandbox.Output);
+                Assert.True(sandbox.Scenario("update", "usb", "opc") == 0, sandbox.Output);
                 Assert.StartsWith("Install Sample Product Update|", sandbox.Reported("buttons"));
                 Assert.Equal("Sample Product setup is complete", sandbox.Reported("finished"));
                 Assert.Contains("REINSTALL=ALL", File.ReadAllText(Path.Combine(sandbox.Temp, "msi_as.log")));
+
+                // the driver and the discovery server were installed, and the next start knows it
+                Assert.Equal("install", sandbox.Reported("usb"));
+                Assert.NotNull(sandbox.RegistryValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\Zallevia USB Driver 2.12", "UninstallString"));
+                Assert.NotNull(sandbox.RegistryValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Classes\Installer\Products\1041107ABE9FED84595B1427C03E03ED", "ProductName"));
+                Assert.True(sandbox.Scenario("update") == 0, sandbox.Output);
+                Assert.Equal("skip", sandbox.Reported("usb"));
             }
         }
 
@@ -168,7 +175,7 @@ namespace Bootstrapper.Tests
         }
 
         [Fact]
-        public void WithoutSupportMsiTheCabFilesAreDownloadedAndAPauseResumes()
+        public void WithoutSupportMsiTheCabFilesAreDownloadedCheckedAndResumed()
         {
             using (var sandbox = new Sandbox())
             {
@@ -177,13 +184,15 @@ namespace Bootstrapper.Tests
                 try
                 {
                     sandbox.Settings["CabFileListUrl"] = server.BaseUrl + "cgi/cab_download6.pl?files=";
-                    Assert.True(sandbox.Scenario("download", "pause") == 0, sandbox.Output);
+                    File.WriteAllBytes(Path.Combine(sandbox.Temp, "videos_hyd.cab.part"), new byte[10000]);   // a damaged start
+                    Assert.True(sandbox.Scenario("download", "retry", "pause") == 0, sandbox.Output);
                 }
                 finally
                 {
                     server.Stop();
                 }
                 Assert.Equal("Download videos", sandbox.Reported("videos"));
+                Assert.Equal("The file 'videos_hyd.cab' could not be downloaded. Try again?", sandbox.Reported("message"));
                 Assert.Equal("InstallPresentationsPage", sandbox.Reported("paused"));
                 Assert.Equal("InstallEasyPortDriverPage", sandbox.Reported("after"));
                 foreach (string cab in new[] { "videos_hyd.cab", "videos_pneu.cab", "presentations.cab" })

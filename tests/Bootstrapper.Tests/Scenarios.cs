@@ -203,8 +203,8 @@ namespace Bootstrapper.Tests
             Report("page", Current.GetType().Name);
         }
 
-        // 3: download: the videos and presentations are fetched, Previous pauses, Next resumes;
-        // a file that fails its check is fetched again (retry)
+        // 3: download <folder> [retry] [pause]: the videos and presentations are fetched, Previous
+        // pauses, Next resumes, a file that fails its check is fetched again; then the install
         static void download(string[] args)
         {
             if (args.Contains("retry"))
@@ -216,7 +216,11 @@ namespace Bootstrapper.Tests
             Next();
             InstallRuntimeIfAsked();
             while (!(Current is InstallVideos_HP_Page))
+            {
+                if (Current is SelectDestinationFolderPage)
+                    Type("destFolderTextBox", args[0]);
                 Next();
+            }
             Report("videos", Current.headerLabel().Text);
             Click("CB_copyHydVideos");
             Click("CB_copyPneuVideos");
@@ -236,6 +240,9 @@ namespace Bootstrapper.Tests
             }
             WaitFor(() => !(Current is DownloadFilesPage), 120);
             Report("after", Current.GetType().Name);
+            while (!(Current is InstallPage))
+                Next();
+            RunInstallPage();
         }
 
         static void InstallRuntimeIfAsked()

@@ -75,6 +75,7 @@ namespace Bootstrapper.Tests
                 string log = File.ReadAllText(Path.Combine(sandbox.Temp, "msi_as.log"));
                 Assert.Contains("INSTALLDIR property. Its value is '" + folder + "'", log);
                 Assert.Contains("LICSERVER property. Its value is 'licsrv01;'", log);
+                Assert.Matches("freeBytesOnDisk: [1-9]", File.ReadAllText(Path.Combine(sandbox.Temp, "free_space_as.log")));
 
                 Assert.Equal("offered", sandbox.Reported("start"));
                 Assert.True(sandbox.IsRunning("SampleProduct.exe"));
@@ -185,7 +186,7 @@ namespace Bootstrapper.Tests
                 {
                     sandbox.Settings["CabFileListUrl"] = server.BaseUrl + "cgi/cab_download6.pl?files=";
                     File.WriteAllBytes(Path.Combine(sandbox.Temp, "videos_hyd.cab.part"), new byte[10000]);   // a damaged start
-                    Assert.True(sandbox.Scenario("download", "retry", "pause") == 0, sandbox.Output);
+                    Assert.True(sandbox.Scenario("download", Path.Combine(sandbox.Root, "inst"), "retry", "pause") == 0, sandbox.Output);
                 }
                 finally
                 {
@@ -195,8 +196,9 @@ namespace Bootstrapper.Tests
                 Assert.Equal("The file 'videos_hyd.cab' could not be downloaded. Try again?", sandbox.Reported("message"));
                 Assert.Equal("InstallPresentationsPage", sandbox.Reported("paused"));
                 Assert.Equal("InstallEasyPortDriverPage", sandbox.Reported("after"));
+                Assert.Equal("Sample Product setup is complete", sandbox.Reported("finished"));
                 foreach (string cab in new[] { "videos_hyd.cab", "videos_pneu.cab", "presentations.cab" })
-                    Assert.Equal(File.ReadAllBytes(Path.Combine(Sandbox.RepoRoot, "stubs", "cabs", cab)), File.ReadAllBytes(Path.Combine(sandbox.Temp, cab)));
+                    Assert.Equal(File.ReadAllBytes(Path.Combine(Sandbox.RepoRoot, "stubs", "cabs", cab)), File.ReadAllBytes(Path.Combine(sandbox.Root, "inst", cab)));
             }
         }
 

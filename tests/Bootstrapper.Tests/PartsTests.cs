@@ -99,6 +99,36 @@ namespace Bootstrapper.Tests
         }
 
         [Fact]
+        public void TheRepairReinstallExtractsThePackageAgain()
+        {
+            using (var sandbox = new Sandbox())
+            {
+                // the state that a silent run leaves before InstallProduct; msiexec as the sandbox has it
+                var environment = new[] { "PATH", "HOME", "MONO_REGISTRY_PATH" }.ToDictionary(n => n, Environment.GetEnvironmentVariable);
+                Environment.SetEnvironmentVariable("PATH", Path.Combine(sandbox.App, "stubs") + ":" + environment["PATH"]);
+                Environment.SetEnvironmentVariable("HOME", sandbox.Home);
+                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(sandbox.Root, "registry"));
+                WizardFrame.translationTable = new TranslationTable(new[] { english });
+                WizardFrame.msiFile = "setup.msi";
+                WizardFrame.cl_tmp_dir = sandbox.Temp;
+                WizardFrame.logFile = Path.Combine(sandbox.Root, "msi.log");
+                WizardFrame.installdir = Path.Combine(sandbox.Root, "inst");
+                try
+                {
+                    int msiResult;
+                    Assert.Equal(InstallPage.InstallationResult.SUCCESSFUL, InstallPage.InstallProduct(MSI.MODE.SILENT, out msiResult));
+                    Assert.Equal(InstallPage.InstallationResult.SUCCESSFUL, InstallPage.InstallProduct(MSI.MODE.SILENT, out msiResult));
+                    Assert.Equal(0, msiResult);
+                }
+                finally
+                {
+                    foreach (var variable in environment)
+                        Environment.SetEnvironmentVariable(variable.Key, variable.Value);
+                }
+            }
+        }
+
+        [Fact]
         public void WritePermissionIsRefusedWhereNoFolderCanBeMade()
         {
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));

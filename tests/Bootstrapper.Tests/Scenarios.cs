@@ -12,7 +12,7 @@ namespace Bootstrapper.Tests
     /// <summary>
     /// Drives one wizard session the way a user clicks through it, in a process of its own:
     /// mono Bootstrapper.Tests.exe &lt;scenario&gt; [program arguments] [setting:Name=value].
-    /// What the user would see is written to standard output as "name=value".
+    /// What the user would see is reported as "name=value" lines to the file $SCENARIO_REPORT.
     /// </summary>
     public static class Scenarios
     {
@@ -46,7 +46,7 @@ namespace Bootstrapper.Tests
             }
             catch (TargetInvocationException ex)
             {
-                Console.WriteLine("error=" + ex.InnerException);
+                Report("error", ex.InnerException.ToString());
                 return 1;
             }
         }

@@ -81,9 +81,7 @@ namespace Bootstrapper.Tests
         // 3, 13: install [folder] [ticket|online|later] [allusers|peruser] [licence server]
         static void install(string[] args)
         {
-            Click("button0");
-            Click("acceptCheckBox");
-            Next();
+            AcceptTheAgreement();
             if (args[1] == "online")
             {
                 Click("RB_option2");
@@ -158,9 +156,7 @@ namespace Bootstrapper.Tests
         // 6: networkclient <folder of an installation> <licence server>
         static void networkclient(string[] args)
         {
-            Click("button0");
-            Click("acceptCheckBox");
-            Next();
+            AcceptTheAgreement();
             Click("RB_option3");               // decide later
             Next();
             InstallRuntimeIfAsked();
@@ -209,9 +205,7 @@ namespace Bootstrapper.Tests
         {
             if (args.Contains("retry"))
                 answers.Enqueue(DialogResult.Retry);
-            Click("button0");
-            Click("acceptCheckBox");
-            Next();
+            AcceptTheAgreement();
             Click("RB_option3");
             Next();
             InstallRuntimeIfAsked();
@@ -243,6 +237,13 @@ namespace Bootstrapper.Tests
             while (!(Current is InstallPage))
                 Next();
             RunInstallPage();
+        }
+
+        static void AcceptTheAgreement()
+        {
+            Click("button0");
+            Click("acceptCheckBox");
+            Next();
         }
 
         static void InstallRuntimeIfAsked()

@@ -15,7 +15,6 @@ namespace Bootstrapper.Tests
     public sealed class Sandbox : IDisposable
     {
         public const string ProductCode = "{0F2D5A7C-1B3E-4C5D-9E6F-7A8B9C0D1E2F}";
-        public const string RuntimeKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\WIBU-SYSTEMS\CodeMeter\Server\CurrentVersion";
 
         public static readonly string RepoRoot = FindRepoRoot();
         public readonly string Root, Home, Temp, App;

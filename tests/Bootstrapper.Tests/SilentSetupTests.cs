@@ -18,7 +18,7 @@ namespace Bootstrapper.Tests
 
                 Assert.True(File.Exists(Path.Combine(folder, "bin", "SampleProduct.exe")));
                 Assert.Equal("1", sandbox.ProductRecord()["AssignmentType"]);
-                Assert.Equal("8.40.7154.505", sandbox.RegistryValue(Sandbox.RuntimeKey, "Version"));
+                Assert.Equal("8.40.7154.505", sandbox.RegistryValue(CmApi.CodeMeterWrapper.RuntimeKey, "Version"));
                 string text = File.ReadAllText(log);
                 Assert.Contains("LANGUAGE property. Its value is 'DE'", text);
                 Assert.Contains("TRANSFORMS property. Its value is ':de-de.mst'", text);
@@ -34,7 +34,7 @@ namespace Bootstrapper.Tests
             {
                 Assert.True(sandbox.Setup("/q", "installdir=" + Path.Combine(sandbox.Root, "inst"), "allusers=", "nocodemeter=1") == 0, sandbox.Output);
                 Assert.Equal("0", sandbox.ProductRecord()["AssignmentType"]);
-                Assert.Null(sandbox.RegistryValue(Sandbox.RuntimeKey, "Version"));
+                Assert.Null(sandbox.RegistryValue(CmApi.CodeMeterWrapper.RuntimeKey, "Version"));
             }
         }
 

@@ -64,7 +64,7 @@ namespace Bootstrapper.Tests
 
                 Assert.Equal(Ticket, sandbox.Reported("ticket"));          // pasted into the first box, split
                 Assert.Equal("page shown", sandbox.Reported("runtime"));
-                Assert.Equal("8.40.7154.505", sandbox.RegistryValue(Sandbox.RuntimeKey, "Version"));
+                Assert.Equal("8.40.7154.505", sandbox.RegistryValue(CmApi.CodeMeterWrapper.RuntimeKey, "Version"));
                 Assert.Equal("Language: ENUS / Tickets: " + Ticket, sandbox.Reported("wizard"));
                 Assert.StartsWith("Activation refused", sandbox.Reported("wizardResult"));
                 Assert.Equal("Sample Product setup is complete", sandbox.Reported("finished"));
@@ -146,7 +146,7 @@ namespace Bootstrapper.Tests
                 byte[] link = File.ReadAllBytes(Path.Combine(sandbox.Home, "Desktop", "Sample Product.lnk"));
                 Assert.Equal(0x4C, link[0]);
                 Assert.Contains(installation, System.Text.Encoding.Default.GetString(link));
-                Assert.Equal("", sandbox.RegistryValue(Sandbox.RuntimeKey + @"\ServerSearchList", "licsrv02"));
+                Assert.Equal("", sandbox.RegistryValue(CmApi.CodeMeterWrapper.RuntimeKey + @"\ServerSearchList", "licsrv02"));
             }
         }
 
@@ -157,7 +157,7 @@ namespace Bootstrapper.Tests
             {
                 Assert.True(sandbox.Scenario("licenseserver") == 0, sandbox.Output);
                 Assert.Equal("The installation was completed successfully.", sandbox.Reported("result"));
-                Assert.Equal("1", sandbox.RegistryValue(Sandbox.RuntimeKey, "IsNetworkServer"));
+                Assert.Equal("1", sandbox.RegistryValue(CmApi.CodeMeterWrapper.RuntimeKey, "IsNetworkServer"));
                 Assert.StartsWith("Language: ENUS", sandbox.Reported("wizard"));
                 Assert.StartsWith("Activation refused", sandbox.Reported("wizardResult"));
             }

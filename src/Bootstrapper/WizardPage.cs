@@ -61,9 +61,15 @@ namespace Bootstrapper
 
         /// <summary>
         /// A skipped page passes the user on in the direction they were moving. The neighbour in
-        /// that direction must not be null.
+        /// that direction must not be null. The switch waits until the showing that called it is
+        /// done: under Mono a page hidden while it is still being shown stays drawn.
         /// </summary>
         protected void SkipPage()
+        {
+            BeginInvoke(new MethodInvoker(PassOn));
+        }
+
+        void PassOn()
         {
             this.Hide();
 

@@ -137,6 +137,12 @@ namespace Bootstrapper.Tests
             {
                 ReportButtons();
                 Click("button0");
+                if (args.Contains("back"))
+                {
+                    Click("previousButton");
+                    Report("back", OnScreen());
+                    Click("button0");
+                }
             }
             while (!(Current is InstallPage))
             {
@@ -260,7 +266,8 @@ namespace Bootstrapper.Tests
         {
             Report("ready", Current.headerLabel().Text);
             Report("button", Find<Button>("nextButton").Text);
-            Next();
+            Report("onscreen", OnScreen());
+            ClickOnScreen("nextButton");
             WaitFor(() => Find<Button>("quitButton").Enabled && !Find<ProgressBar>("progressBar").Visible, 120);
             Report("finished", Current.headerLabel().Text);
         }
@@ -311,6 +318,28 @@ namespace Bootstrapper.Tests
             else
                 ((Button)control).PerformClick();
             Pump(200);
+        }
+
+        /// <summary>A click where the user sees the control: it lands on the page on screen.</summary>
+        static void ClickOnScreen(string name)
+        {
+            Control control = Find<Control>(name);
+            System.Drawing.Point point = control.PointToScreen(new System.Drawing.Point(control.Width / 2, control.Height / 2));
+            Process.Start("xdotool", "mousemove " + point.X + " " + point.Y + " click 1").WaitForExit();
+            Pump(200);
+        }
+
+        /// <summary>The pages that X draws (not only the one whose Visible is true).</summary>
+        static string OnScreen()
+        {
+            return string.Join("|", frame.Controls.OfType<WizardPage>().Where(p => p.IsHandleCreated && IsViewable(p.Handle)).Select(p => p.GetType().Name));
+        }
+
+        static bool IsViewable(IntPtr window)
+        {
+            var info = new ProcessStartInfo("xwininfo", "-id " + window) { UseShellExecute = false, RedirectStandardOutput = true };
+            using (Process process = Process.Start(info))
+                return process.StandardOutput.ReadToEnd().Contains("IsViewable");
         }
 
         static void Uncheck(string name)

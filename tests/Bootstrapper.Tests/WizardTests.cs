@@ -104,8 +104,9 @@ namespace Bootstrapper.Tests
             using (var sandbox = new Sandbox())
             {
                 Assert.True(sandbox.Setup("/q", "installdir=" + Path.Combine(sandbox.Root, "inst"), "nocodemeter=1") == 0, sandbox.Output);
-                Assert.True(sandbox.Scenario("update", "usb", "opc") == 0, sandbox.Output);
+                Assert.True(sandbox.Scenario("update", "back", "usb", "opc") == 0, sandbox.Output);
                 Assert.StartsWith("Install Sample Product Update|", sandbox.Reported("buttons"));
+                Assert.Equal("WelcomePage", sandbox.Reported("back"));   // on screen, not only Visible
                 Assert.Equal("Sample Product setup is complete", sandbox.Reported("finished"));
                 Assert.Contains("REINSTALL=ALL", File.ReadAllText(Path.Combine(sandbox.Temp, "msi_as.log")));
 
@@ -127,6 +128,8 @@ namespace Bootstrapper.Tests
                 Assert.True(sandbox.Setup("/q", "installdir=" + folder, "nocodemeter=1") == 0, sandbox.Output);
                 Assert.True(sandbox.Scenario("update", "/x") == 0, sandbox.Output);
                 Assert.Equal("Uninstall", sandbox.Reported("button"));
+                Assert.Equal("InstallPage", sandbox.Reported("onscreen"));
+                Assert.Equal("Sample Product setup is complete", sandbox.Reported("finished"));
                 Assert.Null(sandbox.ProductRecord());
                 Assert.False(File.Exists(Path.Combine(folder, "bin", "SampleProduct.exe")));
             }

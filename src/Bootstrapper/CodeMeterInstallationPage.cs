@@ -113,7 +113,8 @@ namespace Bootstrapper
 						System.Windows.Forms.MessageBoxDefaultButton.Button2) 
 					    	== System.Windows.Forms.DialogResult.Yes)
 					{
-						System.Diagnostics.Process.Start(WizardFrame.FindCodemeterRuntimeUrl());
+						// A failed opening (no browser) still ends in the step below.
+						try { System.Diagnostics.Process.Start(WizardFrame.FindCodemeterRuntimeUrl()); } catch { }
 					}
 					SkipPage();
 					return;
@@ -138,7 +139,8 @@ namespace Bootstrapper
 						System.Windows.Forms.MessageBoxIcon.Warning,
 						System.Windows.Forms.MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.Yes)
 					{
-						System.Diagnostics.Process.Start(WizardFrame.FindCodemeterRuntimeUrl());
+						// A failed opening (no browser) still ends in the step below.
+						try { System.Diagnostics.Process.Start(WizardFrame.FindCodemeterRuntimeUrl()); } catch { }
 					}
 					// Forces the skip to go backwards, so a license server installation cannot
 					// proceed with the too old runtime.

@@ -181,13 +181,22 @@ namespace Bootstrapper.Tests
             Report("info", Current.infoLabel().Text);
         }
 
-        // 7: install licence server, then Quit into the activation wizard
+        // 7: install licence server, then Quit into the activation wizard; [version answers...]:
+        // a runtime of that version is installed, and its messages get these answers
         static void licenseserver(string[] args)
         {
+            if (args.Length > 0)
+            {
+                Microsoft.Win32.Registry.SetValue(CmApi.CodeMeterWrapper.RuntimeKey, "Version", args[0]);
+                foreach (string answer in args.Skip(1))
+                    answers.Enqueue((DialogResult)Enum.Parse(typeof(DialogResult), answer));
+            }
             Click("button1");
             Report("page", Current.GetType().Name);
             InstallRuntimeIfAsked();
             Report("page", Current.GetType().Name);
+            if (Current is WelcomePage)
+                return;
             Next();
             WaitFor(() => Find<Button>("quitButton").Enabled, 60);
             Report("result", Current.infoLabel().Text);

@@ -167,6 +167,28 @@ namespace Bootstrapper.Tests
         }
 
         [Fact]
+        public void LicenceServerOverANewerRuntimeGoesBackAndKeepsIt()
+        {
+            using (var sandbox = new Sandbox())
+            {
+                var server = new standin::StandIn.Server(Sandbox.RepoRoot, FreePort(), 0);
+                server.Start();
+                try
+                {
+                    sandbox.Settings["AttributeServerUrl"] = server.BaseUrl + "cgi/get_attribute_value.pl?";
+                    Assert.True(sandbox.Scenario("licenseserver", "8.50.1000.1", "OK", "Yes") == 0, sandbox.Output);
+                }
+                finally
+                {
+                    server.Stop();
+                }
+                Assert.Contains("message=The CodeMeter runtime of this setup is older than the installed one", sandbox.Output);
+                Assert.Equal("WelcomePage", sandbox.Reported("page"));
+                Assert.Equal("8.50.1000.1", sandbox.RegistryValue(CmApi.CodeMeterWrapper.RuntimeKey, "Version"));
+            }
+        }
+
+        [Fact]
         public void ActivateLicenceOpensTheActivationWizard()
         {
             using (var sandbox = new Sandbox())

@@ -149,17 +149,25 @@ namespace Bootstrapper.Tests
         }
 
         [Fact]
-        public void TheFingerprintFailsWithoutWmiAndADamagedOneIsRejected()
+        public void AnInstallReplacesOnlyAValidFingerprintOfAnOlderVersion()
         {
-            byte[] hash = new byte[WMI.HashLength];
-            Assert.NotEqual(0, WMI.CalcWmiHash(hash, 1, 0, null));   // Mono has no WMI
+            using (var sandbox = new Sandbox())
+            {
+                Assert.True(sandbox.Scenario("fingerprint", "", "1") == 0, sandbox.Output);
+                string first = sandbox.Reported("serial");
 
-            WMI.HexStringToHash("01" + new string('7', 2 * WMI.HashLength - 2), hash);
-            Assert.Equal(1, WMI.GetVersionOfHash(hash));
-            Assert.False(WMI.CheckWmiHash(hash));
-            Assert.Equal("01" + new string('7', 2 * WMI.HashLength - 2), WMI.HashToHexString(hash));
-            WMI.HexStringToHash("not hex", hash);
-            Assert.Equal(0, WMI.GetVersionOfHash(hash));
+                // settings of a newer version
+                Assert.True(sandbox.Scenario("fingerprint", first, "2") == 0, sandbox.Output);
+                byte[] hash = new byte[WMI.HashLength];
+                WMI.HexStringToHash(sandbox.Reported("serial"), hash);
+                Assert.True(WMI.CheckWmiHash(hash));
+                Assert.Equal(2, WMI.GetVersionOfHash(hash));
+
+                // a damaged value fails its check and is left as it is
+                string damaged = "02" + first.Substring(2);
+                Assert.True(sandbox.Scenario("fingerprint", damaged, "3") == 0, sandbox.Output);
+                Assert.Equal(damaged, sandbox.Reported("serial"));
+            }
         }
     }
 }

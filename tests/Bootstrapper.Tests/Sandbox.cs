@@ -15,6 +15,8 @@ namespace Bootstrapper.Tests
     public sealed class Sandbox : IDisposable
     {
         public const string ProductCode = "{0F2D5A7C-1B3E-4C5D-9E6F-7A8B9C0D1E2F}";
+        // Where an install for all users writes the hardware fingerprint (InstallPage).
+        public const string FingerprintKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\ValdeVan\FluidDraw";
 
         public static readonly string RepoRoot = FindRepoRoot();
         public readonly string Root, Home, Temp, App;

@@ -214,6 +214,15 @@ namespace Bootstrapper.Tests
             Report("page", Current.GetType().Name);
         }
 
+        // 12: the fingerprint that an install writes: fingerprint <stored SerialP6> <settings' version>
+        static void fingerprint(string[] args)
+        {
+            Microsoft.Win32.Registry.SetValue(Sandbox.FingerprintKey, "SerialP6", args[0]);
+            WizardFrame.hardwareFingerprintVersion = int.Parse(args[1]);
+            InstallPage.WriteFluidDrawP6HardwareFingerprint();
+            Report("serial", (string)Microsoft.Win32.Registry.GetValue(Sandbox.FingerprintKey, "SerialP6", null));
+        }
+
         // 3: download <folder> [retry] [pause]: the videos and presentations are fetched, Previous
         // pauses, Next resumes, a file that fails its check is fetched again; then the install
         static void download(string[] args)

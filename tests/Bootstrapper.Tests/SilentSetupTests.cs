@@ -58,12 +58,15 @@ namespace Bootstrapper.Tests
             {
                 string folder = Path.Combine(sandbox.Root, "inst"), log = Path.Combine(sandbox.Root, "setup.log");
                 Assert.True(sandbox.Setup("/q", "installdir=" + folder, "nocodemeter=1") == 0, sandbox.Output);
+                string fingerprint = sandbox.RegistryValue(Sandbox.FingerprintKey, "SerialP6");
+                Assert.Matches("^01[0-9A-F]{54}$", fingerprint);
 
                 Assert.True(sandbox.Setup("/q", "nocodemeter=1", "/l", log) == 0, sandbox.Output);
                 Assert.Contains("REINSTALL=ALL", File.ReadAllText(log));
 
                 Assert.True(sandbox.Setup("/q", "remove_first=1", "nocodemeter=1", "/l", log) == 0, sandbox.Output);
                 Assert.Contains("Action: Install into " + folder, File.ReadAllText(log));
+                Assert.Equal(fingerprint, sandbox.RegistryValue(Sandbox.FingerprintKey, "SerialP6"));
             }
         }
 

@@ -76,6 +76,10 @@ namespace Bootstrapper.Tests
                 Assert.Contains("INSTALLDIR property. Its value is '" + folder + "'", log);
                 Assert.Contains("LICSERVER property. Its value is 'licsrv01;'", log);
                 Assert.Matches("freeBytesOnDisk: [1-9]", File.ReadAllText(Path.Combine(sandbox.Temp, "free_space_as.log")));
+                byte[] fingerprint = new byte[EvsaZa.WMI.HashLength];
+                EvsaZa.WMI.HexStringToHash(sandbox.RegistryValue(Sandbox.FingerprintKey, "SerialP6"), fingerprint);
+                Assert.True(EvsaZa.WMI.CheckWmiHash(fingerprint));
+                Assert.Equal(1, EvsaZa.WMI.GetVersionOfHash(fingerprint));   // hardware-fingerprint-version
 
                 Assert.Equal("offered", sandbox.Reported("start"));
                 Assert.True(sandbox.IsRunning("SampleProduct.exe"));

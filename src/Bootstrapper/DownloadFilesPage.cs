@@ -122,11 +122,9 @@ namespace Bootstrapper
                     // it.
                     downloadInProgress = true;
                     var error = await Download();
-                    // After a pause, Previous has already run from the click. This call finds the
-                    // flag false and only navigates back again through the base.
+                    // After a pause, Previous or Quit has already moved on from the click.
                     if (downloadInProgress == false) // Pause was pressed
                     {
-                        previousButton_Click(sender, e);
                         return;
                     }
                     // A null result means success, and the video selection page is shown instead

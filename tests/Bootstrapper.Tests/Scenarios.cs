@@ -223,8 +223,9 @@ namespace Bootstrapper.Tests
             Report("serial", (string)Microsoft.Win32.Registry.GetValue(Sandbox.FingerprintKey, "SerialP6", null));
         }
 
-        // 3: download <folder> [retry] [pause]: the videos and presentations are fetched, Previous
-        // pauses, Next resumes, a file that fails its check is fetched again; then the install
+        // 3: download <folder> [retry] [pause] [quit]: the videos and presentations are fetched,
+        // Previous pauses, Next resumes, Quit goes back to the videos, a file that fails its check
+        // is fetched again; then the install
         static void download(string[] args)
         {
             if (args.Contains("retry"))
@@ -254,6 +255,15 @@ namespace Bootstrapper.Tests
                 Pump(500);
                 Report("paused", Current.GetType().Name);
                 Report("part", string.Join("|", System.IO.Directory.GetFiles(WizardFrame.GetTempPathAS(), "*.part").Select(f => System.IO.Path.GetFileName(f) + ":" + new System.IO.FileInfo(f).Length)));
+                Next();
+            }
+            if (args.Contains("quit"))
+            {
+                Pump(1500);
+                Click("quitButton");
+                Pump(500);
+                Report("quit", OnScreen());
+                Next();
                 Next();
             }
             WaitFor(() => !(Current is DownloadFilesPage), 120);

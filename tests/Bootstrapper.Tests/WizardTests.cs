@@ -215,7 +215,7 @@ namespace Bootstrapper.Tests
                 {
                     sandbox.Settings["CabFileListUrl"] = server.BaseUrl + "cgi/cab_download6.pl?files=";
                     File.WriteAllBytes(Path.Combine(sandbox.Temp, "videos_hyd.cab.part"), new byte[10000]);   // a damaged start
-                    Assert.True(sandbox.Scenario("download", Path.Combine(sandbox.Root, "inst"), "retry", "pause") == 0, sandbox.Output);
+                    Assert.True(sandbox.Scenario("download", Path.Combine(sandbox.Root, "inst"), "retry", "pause", "quit") == 0, sandbox.Output);
                 }
                 finally
                 {
@@ -224,6 +224,7 @@ namespace Bootstrapper.Tests
                 Assert.Equal("Download videos", sandbox.Reported("videos"));
                 Assert.Equal("The file 'videos_hyd.cab' could not be downloaded. Try again?", sandbox.Reported("message"));
                 Assert.Equal("InstallPresentationsPage", sandbox.Reported("paused"));
+                Assert.Equal("InstallVideos_HP_Page", sandbox.Reported("quit"));
                 Assert.Equal("InstallEasyPortDriverPage", sandbox.Reported("after"));
                 Assert.Equal("Sample Product setup is complete", sandbox.Reported("finished"));
                 foreach (string cab in new[] { "videos_hyd.cab", "videos_pneu.cab", "presentations.cab" })

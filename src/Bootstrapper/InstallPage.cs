@@ -247,12 +247,13 @@ namespace Bootstrapper
                 {
                     try
                     {
-                        RegistryKey keyLocal = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                        keyLocal = keyLocal.CreateSubKey(@"SOFTWARE\ValdeVan\FluidDraw");
-                        if (keyLocal != null)
+                        using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+                        using (RegistryKey keyLocal = baseKey.CreateSubKey(@"SOFTWARE\ValdeVan\FluidDraw"))
                         {
-                            keyLocal.SetValue("SerialP6", productHT1);
-                            keyLocal.Close();
+                            if (keyLocal != null)
+                            {
+                                keyLocal.SetValue("SerialP6", productHT1);
+                            }
                         }
                     }
                     catch { }
@@ -886,21 +887,23 @@ namespace Bootstrapper
             {
                 try
                 {
-                    RegistryKey reg = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Default);
-                    var regKey = reg.CreateSubKey(@"SOFTWARE\Zallevia Didactic\RLA6");
-                    if (regKey != null)
+                    using (RegistryKey reg = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Default))
                     {
-                        regKey.SetValue("DefaultGroup", WizardFrame.onlineGroup);
-                        regKey.Close();
-                    }
-
-                    if (!String.IsNullOrWhiteSpace(WizardFrame.onlineUser))
-                    {
-                        regKey = reg.CreateSubKey(@"SOFTWARE\Zallevia Didactic\RLA6");
+                        var regKey = reg.CreateSubKey(@"SOFTWARE\Zallevia Didactic\RLA6");
                         if (regKey != null)
                         {
-                            regKey.SetValue("DefaultUser", WizardFrame.onlineUser);
+                            regKey.SetValue("DefaultGroup", WizardFrame.onlineGroup);
                             regKey.Close();
+                        }
+
+                        if (!String.IsNullOrWhiteSpace(WizardFrame.onlineUser))
+                        {
+                            regKey = reg.CreateSubKey(@"SOFTWARE\Zallevia Didactic\RLA6");
+                            if (regKey != null)
+                            {
+                                regKey.SetValue("DefaultUser", WizardFrame.onlineUser);
+                                regKey.Close();
+                            }
                         }
                     }
                 }
@@ -1011,9 +1014,7 @@ namespace Bootstrapper
                 headerLabel.Text = WizardFrame.GetTranslation("~MessageErrorOccurred");
                 infoLabel.Text = "";
 
-                // e.Result is cast again here; for a null result this throws and the error dialog
-                // is skipped.
-                string errMsg = ShowErrorDialog((InstallationResult)e.Result);
+                string errMsg = ShowErrorDialog(result);
                 infoLabel.Text = errMsg;              
             }
             else  // Installation erfolgreich beendet

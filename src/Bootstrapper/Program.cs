@@ -37,7 +37,7 @@ namespace Bootstrapper
             }
             foreach(string arg in args)
             {
-                string larg = arg.ToLower();
+                string larg = arg.ToLowerInvariant();
                 if(larg == "/q" || larg == "/qn" || larg == "/qb" || larg == "/quiet")
                 {
                     return true;

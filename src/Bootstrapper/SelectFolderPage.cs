@@ -35,12 +35,12 @@ namespace Bootstrapper
                     {
                         // Trailing backslashes are trimmed so the join below uses exactly one.
                         // Example: "C:\Tools\" with additionalPath "App" becomes "C:\Tools\App",
-                        // and "C:\Tools\App" is kept as is.
+                        // and "C:\Tools\App" is kept as is, but "C:\MyApp" becomes "C:\MyApp\App".
                         string path = dialog.SelectedPath.Trim().TrimEnd('\\');
 
                         additionalPath = additionalPath.Trim().TrimEnd('\\');
 
-                        if (!string.IsNullOrWhiteSpace(additionalPath) && !path.EndsWith(additionalPath))
+                        if (!string.IsNullOrWhiteSpace(additionalPath) && !path.EndsWith(System.IO.Path.DirectorySeparatorChar + additionalPath))
                         {
                             path += "\\" + additionalPath;
                         }

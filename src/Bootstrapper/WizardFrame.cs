@@ -263,7 +263,7 @@ namespace Bootstrapper
                 // Switch names are matched in lower case. The licserver and installdir values are
                 // taken from the original argument so their case is kept, while all other values
                 // are lower-cased.
-                string param = arg.ToLower();
+                string param = arg.ToLowerInvariant();
 
                 if (param == "/x" || param == "/uninstall")
                 {
@@ -331,7 +331,7 @@ namespace Bootstrapper
                     if (pair == null || pair.Length != 2 || pair[0].Trim() != "language" || string.IsNullOrWhiteSpace(pair[1]))
                         continue;
 
-                    translationTable.SetCurrentLanguage(pair[1].Trim().ToUpper());
+                    translationTable.SetCurrentLanguage(pair[1].Trim().ToUpperInvariant());
                 }
                 else if (param.StartsWith("novideos_hyd"))
                 { // only activated in fluidsim installation
@@ -782,7 +782,7 @@ namespace Bootstrapper
                 availableLanguages.Add(new Language("česky", "Czech", "cs", "cs-cz", "CS"));
             if (DoesDialogSupportLanguage("pl-pl"))
                 availableLanguages.Add(new Language("Polski", "Polish", "pl", "pl-pl", "PL"));
-            if (DoesDialogSupportLanguage("zh-zn"))
+            if (DoesDialogSupportLanguage("zh-cn"))
                 availableLanguages.Add(new Language("中文 (GB)", "Chinese (GB)", "zh", "zh-cn", "ZHCN"));
 
             translationTable = new TranslationTable(availableLanguages.ToArray());
@@ -912,7 +912,8 @@ namespace Bootstrapper
                 throw new Exception("Unknown page '" + pageName + "'");
         }
 
-
+        // Held as long as the wizard runs, so that a second setup finds it taken.
+        static Mutex mutex;
 
         // sender can be null
         private void WizardFrame_Load(object sender, EventArgs e)
@@ -923,7 +924,7 @@ namespace Bootstrapper
 
             // The mutex name is fixed, so only one setup using this frame can run at a time,
             // across all products.
-            Mutex mutex = new Mutex(true, "{E3580F1A-642A-4477-ACA2-8C8E5F62DEAA}", out createdNew);
+            mutex = new Mutex(true, "{E3580F1A-642A-4477-ACA2-8C8E5F62DEAA}", out createdNew);
 
 
             if (!createdNew)
@@ -1895,11 +1896,11 @@ namespace Bootstrapper
                 webRequest.RequestBody = query;  // stream content will be writen in GetResponse()
 
                 // Get response   
-                StreamReader streamReader = new StreamReader(webRequest.GetResponse().GetResponseStream());
-                response = streamReader.ReadToEnd();
-                streamReader.Close();
-                // The response is requested a second time here only so it can be closed.
-                webRequest.GetResponse().Close();
+                using (System.Net.WebResponse webResponse = webRequest.GetResponse())
+                using (StreamReader streamReader = new StreamReader(webResponse.GetResponseStream()))
+                {
+                    response = streamReader.ReadToEnd();
+                }
 
                 if (!string.IsNullOrWhiteSpace(response))
                     response = Encryptor.DecryptText(response.Trim(), epw);

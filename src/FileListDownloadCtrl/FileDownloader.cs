@@ -165,7 +165,8 @@ namespace FileListDownloadCtrl
         #region Public methods
         /// <summary>
         /// Returns true only when the server gave a success status, the body was fully read, and
-        /// the file was moved into place without cancellation. Every failure, exception or
+        /// the file was moved into place without cancellation, or when a 416 says that the ".part"
+        /// file is already whole and it was moved into place. Every failure, exception or
         /// cancellation returns false; nothing is thrown to the caller.
         /// </summary>
         public async Task<bool> DownloadFileAsync(string downloadLink, string path, CancellationToken cancellationToken)
@@ -202,12 +203,22 @@ namespace FileListDownloadCtrl
                     var response = await httpClient.SendAsync(requestMessage, HttpCompletionOption.ResponseHeadersRead, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
                     if (!response.IsSuccessStatusCode)
                     {
-                        return false;
+                        response.Dispose();
+                        // 416: the range starts at the end, so the ".part" file already holds the
+                        // whole file (cancelled right after its last chunk). It is moved into
+                        // place, and the caller's check tells whether it is right.
+                        if (response.StatusCode != HttpStatusCode.RequestedRangeNotSatisfiable || existingLength == 0)
+                        {
+                            return false;
+                        }
+                        if (File.Exists(path))
+                        {
+                            File.Delete(path);
+                        }
+                        File.Move(partialDownloadFileName, path);
+                        return true;
                     }
 
-                    // ?? binds looser than +, so a missing Content-Length makes the whole sum null
-                    // and fileSize becomes 0. Progress percentage and time left then report 0.
-                    var fileSize = existingLength + response.Content.Headers.ContentLength ?? 0L;
                     var downloadSupportsResume = false;
 
                     // Only 206 means the server honoured the range. A 200 carries the whole file,
@@ -221,6 +232,10 @@ namespace FileListDownloadCtrl
                         //Server got no resume support, HTTP response code is "200 OK" --> so download optimistically from the beginning
                         existingLength = 0;
                     }
+
+                    // ?? binds looser than +, so a missing Content-Length makes the whole sum null
+                    // and fileSize becomes 0. Progress percentage and time left then report 0.
+                    var fileSize = existingLength + response.Content.Headers.ContentLength ?? 0L;
                     
                     OnResumabilityChanged(new DownloadStatusChangedEventArgs(downloadSupportsResume));
                     
@@ -301,6 +316,7 @@ namespace FileListDownloadCtrl
                     var response = await httpClient.SendAsync(requestMessage).ConfigureAwait(continueOnCapturedContext: false);
                     if (!response.IsSuccessStatusCode)
                     {
+                        response.Dispose();
                         return null;
                     }
 

@@ -190,6 +190,8 @@ namespace FileListDownloadCtrl
                         // completed files in full.
                         this.overallBytesReceivedFromCompletedDownloads += this.currentFile.FileSize;
                     }
+                    // The last file's bytes are now counted: shows the finished text and full bars.
+                    FileDownloader_ProgressChanged(this, null);
                 }
 
                 return successfullyDownloadedFiles;
@@ -364,9 +366,9 @@ namespace FileListDownloadCtrl
             string fileSize = string.Format("{0} MB / {1} MB", (e.BytesReceived / 1024.0 / 1024.0).ToString("0.0"), (e.TotalBytesToReceive / 1024.0 / 1024.0).ToString("0.0"));
             
             string downloadSpeed;
-            // The switch to MB/s happens just above 1024 B/s, so, for example, 2048 B/s is shown
-            // as "0.0 MB/s".
-            if (e.CurrentSpeedInBytesPerSecond > 1024)
+            // The switch to MB/s happens just above 1024 KB/s, so, for example, 2048 B/s is shown
+            // as "2.0 KB/s".
+            if (e.CurrentSpeedInBytesPerSecond > 1024 * 1024)
             {
                 downloadSpeed = string.Format("{0} MB/s", (e.CurrentSpeedInBytesPerSecond / 1024.0 / 1024.0).ToString("0.0"));
             }

@@ -541,7 +541,7 @@ namespace Bootstrapper
         /// Deletes the per-machine or per-user product registration keys after the uninstall.
         /// Missing keys are not an error because throwOnMissingSubKey is false.
         /// </summary>
-        private static void DeleteInstallRegEntires()
+        private static void DeleteInstallRegEntries()
         {
             try
             {
@@ -593,7 +593,7 @@ namespace Bootstrapper
 
             // The registration entries are deleted even when msiexec returned an error; the result
             // is returned as it is.
-            DeleteInstallRegEntires();
+            DeleteInstallRegEntries();
 
             return msiResult;
         }
@@ -934,7 +934,7 @@ namespace Bootstrapper
             {
                 // If the installed files fail the date check, the product is removed and installed
                 // again instead of repaired.
-                if (CheckInstalledFilesConsisty())
+                if (CheckInstalledFilesConsistency())
                 {
                     installationSuccessful = true;
                 }
@@ -1209,9 +1209,9 @@ namespace Bootstrapper
         /// count as consistent. This must run after DetermineMainExeForStart because installdir may
         /// be changed there.
         /// </summary>
-        public static bool CheckInstalledFilesConsisty()
+        public static bool CheckInstalledFilesConsistency()
         {
-            if (!WizardFrame.checkConsisty)
+            if (!WizardFrame.checkConsistency)
             {
                 return true;
             }

@@ -111,7 +111,7 @@ namespace Bootstrapper
       this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
       this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
       this.ClientSize = new System.Drawing.Size(500, 370);
-      this.Name = "SelecFolderPage";
+      this.Name = "SelectFolderPage";
       this.header.ResumeLayout(false);
       this.header.PerformLayout();
       this.footer.ResumeLayout(false);

@@ -85,7 +85,7 @@ namespace Bootstrapper
         public static int hardwareFingerprintVersion = 0;
         public static bool useActivationWizard = false;
 
-        public static bool checkConsisty = true;
+        public static bool checkConsistency = true;
         public static int numOfMsiLogfileLines = 100;
 
         public static string msiFile = null;
@@ -519,7 +519,7 @@ namespace Bootstrapper
                 if (!string.IsNullOrWhiteSpace(version))
                 {
                     if (version.ToLower() == "true")
-                        checkConsisty = false;
+                        checkConsistency = false;
                 }
 
                 version = msiElement.GetAttribute("video-cab-files-hyd");
@@ -1786,7 +1786,7 @@ namespace Bootstrapper
 
                 // A passing consistency check ends the run here. Only a failure goes on to the one
                 // retry below.
-                if (InstallPage.CheckInstalledFilesConsisty())
+                if (InstallPage.CheckInstalledFilesConsistency())
                 {
                     InstallPage.DeleteSetupMsiAndCabFiles();
                     return;

@@ -186,7 +186,7 @@ namespace Bootstrapper
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "WizardPage";
-            this.Load += new System.EventHandler(this.WizardTemplate_Load);
+            this.Load += new System.EventHandler(this.WizardPage_Load);
             this.VisibleChanged += new System.EventHandler(this.WizardPage_VisibleChanged);
             this.header.ResumeLayout(false);
             this.header.PerformLayout();

@@ -92,7 +92,7 @@ namespace Bootstrapper
         /// Load fires only once per form, so links set after the first show do not change button
         /// visibility.
         /// </summary>
-        private void WizardTemplate_Load(object sender, EventArgs e)
+        private void WizardPage_Load(object sender, EventArgs e)
         {
             // The frame's help button is turned on only when a help handler exists and this page
             // has a helpId.

@@ -233,10 +233,10 @@ namespace EvsaZa
                     Arguments = args
                 };
 
-                using (var runtimeProcess = Process.Start(proc))
+                using (var msiexecProcess = Process.Start(proc))
                 {
-                    runtimeProcess.WaitForExit();
-                    return runtimeProcess.ExitCode;
+                    msiexecProcess.WaitForExit();
+                    return msiexecProcess.ExitCode;
                 }
             }
             catch

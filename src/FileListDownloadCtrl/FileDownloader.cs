@@ -106,7 +106,7 @@ namespace FileListDownloadCtrl
 
         #region Events
         // Declare the event using EventHandler<T>
-        public event System.EventHandler<DownloadStatusChangedEventArgs> ResumablityChanged;
+        public event System.EventHandler<DownloadStatusChangedEventArgs> ResumabilityChanged;
 
         public event System.EventHandler<DownloadProgressChangedEventArgs> ProgressChanged;
 
@@ -117,7 +117,7 @@ namespace FileListDownloadCtrl
         #region Protected Events
         protected virtual void OnResumabilityChanged(DownloadStatusChangedEventArgs e)
         {
-            System.EventHandler<DownloadStatusChangedEventArgs> handler = this.ResumablityChanged;
+            System.EventHandler<DownloadStatusChangedEventArgs> handler = this.ResumabilityChanged;
             if (handler != null)
                 handler(this, e);
         }

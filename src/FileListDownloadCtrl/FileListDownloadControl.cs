@@ -220,7 +220,7 @@ namespace FileListDownloadCtrl
             
             this.fileDownloader.ProgressChanged += FileDownloader_ProgressChanged;
             this.fileDownloader.Completed += FileDownloader_Completed;
-            this.fileDownloader.ResumablityChanged += FileDownloader_ResumablityChanged;
+            this.fileDownloader.ResumabilityChanged += FileDownloader_ResumabilityChanged;
         }
 
         /// <summary>
@@ -253,7 +253,7 @@ namespace FileListDownloadCtrl
         {
         }
 
-        private void FileDownloader_ResumablityChanged(object sender, FileDownloader.DownloadStatusChangedEventArgs e)
+        private void FileDownloader_ResumabilityChanged(object sender, FileDownloader.DownloadStatusChangedEventArgs e)
         {
             this.downloadSupportsResume = e.ResumeSupported;
         }
@@ -386,12 +386,12 @@ namespace FileListDownloadCtrl
         /// The result is rounded, unlike the per-file percentage, and clamped to 0..100. For
         /// example, 3 MB done of 8 MB gives 38.
         /// </summary>
-        private int CalcOverallProgressPercentage(long bytesRecievedDuringCurrentDownload)
+        private int CalcOverallProgressPercentage(long bytesReceivedDuringCurrentDownload)
         {
             if (this.overallTotalBytesToReceive == 0)
                 return 0;
 
-            double pctDouble = 100.0 * ((this.overallBytesReceivedFromCompletedDownloads + bytesRecievedDuringCurrentDownload) / (double)this.overallTotalBytesToReceive);
+            double pctDouble = 100.0 * ((this.overallBytesReceivedFromCompletedDownloads + bytesReceivedDuringCurrentDownload) / (double)this.overallTotalBytesToReceive);
 
             if (pctDouble < 0)
                 return 0;

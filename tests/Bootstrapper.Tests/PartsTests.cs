@@ -84,7 +84,7 @@ namespace Bootstrapper.Tests
                 using (var downloader = new FileDownloader())
                 {
                     bool resumed = false;
-                    downloader.ResumablityChanged += (s, e) => resumed = e.ResumeSupported;
+                    downloader.ResumabilityChanged += (s, e) => resumed = e.ResumeSupported;
                     Assert.True(await downloader.DownloadFileAsync(server.BaseUrl + "files/file.cab", target, CancellationToken.None));
                     Assert.True(resumed);
                 }

@@ -81,7 +81,7 @@ namespace Bootstrapper
                 progressBar.Visible      = true;
                 progressBar.Enabled      = true;
                 progressStatusTitleLabel.Enabled = true;
-                installLicenseServerWorker.RunWorkerAsync((object)null);
+                installLicenseServerWorker.RunWorkerAsync(null);
             }
             catch {}
         }

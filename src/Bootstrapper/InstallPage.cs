@@ -204,8 +204,8 @@ namespace Bootstrapper
             }
 
             bool firstCreation = false;
-            string productHT1 = "";
-            byte[] hash = new byte[28];
+            string serialP6 = "";
+            byte[] hash = new byte[WMI.HashLength];
 
             bool isAdmin = Tools.IsUserAdmin();
             string keyString;
@@ -218,13 +218,13 @@ namespace Bootstrapper
                 keyString = @"HKEY_CURRENT_USER\SOFTWARE\ValdeVan\FluidDraw";
             }
 
-            try { productHT1 = (string)Registry.GetValue(keyString, "SerialP6", ""); }
+            try { serialP6 = (string)Registry.GetValue(keyString, "SerialP6", ""); }
             catch { }
 
-            if (!String.IsNullOrWhiteSpace(productHT1))
+            if (!String.IsNullOrWhiteSpace(serialP6))
             {
                 // A stored value that fails CheckWmiHash is left as it is and not rewritten.
-                WMI.HexStringToHash(productHT1, hash);
+                WMI.HexStringToHash(serialP6, hash);
                 if (WMI.CheckWmiHash(hash)
                    && WMI.GetVersionOfHash(hash) < WizardFrame.hardwareFingerprintVersion)
                 {
@@ -241,7 +241,7 @@ namespace Bootstrapper
 
             if (firstCreation && WMI.CalcWmiHash(hash, WizardFrame.hardwareFingerprintVersion, 0, null) == 0)
             {
-                productHT1 = WMI.HashToHexString(hash);
+                serialP6 = WMI.HashToHexString(hash);
 
                 if (isAdmin)
                 {
@@ -252,14 +252,14 @@ namespace Bootstrapper
                         {
                             if (keyLocal != null)
                             {
-                                keyLocal.SetValue("SerialP6", productHT1);
+                                keyLocal.SetValue("SerialP6", serialP6);
                             }
                         }
                     }
                     catch { }
                 }
 
-                try { Registry.SetValue(keyString, "SerialP6", productHT1); }
+                try { Registry.SetValue(keyString, "SerialP6", serialP6); }
                 catch { }
             }
         }
@@ -732,10 +732,10 @@ namespace Bootstrapper
 
                 if (WizardFrame.installHydVideos)
                 {
-                    foreach (string cabName1 in WizardFrame.videoCabFilesHyd)
+                    foreach (string cabName in WizardFrame.videoCabFilesHyd)
                     {
-                        string cabSrc = Path.Combine(cabPath, cabName1 + ".cab");
-                        string cabTmp = Path.Combine(WizardFrame.GetTempPathAS(), cabName1 + ".cab");
+                        string cabSrc = Path.Combine(cabPath, cabName + ".cab");
+                        string cabTmp = Path.Combine(WizardFrame.GetTempPathAS(), cabName + ".cab");
                         // Set before the copy so an error message names the CAB that failed.
                         lastTmpFile = cabTmp;
 
@@ -757,10 +757,10 @@ namespace Bootstrapper
 
                 if (WizardFrame.installPneuVideos)
                 {
-                    foreach (string cabName1 in WizardFrame.videoCabFilesPneu)
+                    foreach (string cabName in WizardFrame.videoCabFilesPneu)
                     {
-                        string cabSrc = Path.Combine(cabPath, cabName1 + ".cab");
-                        string cabTmp = Path.Combine(WizardFrame.GetTempPathAS(), cabName1 + ".cab");
+                        string cabSrc = Path.Combine(cabPath, cabName + ".cab");
+                        string cabTmp = Path.Combine(WizardFrame.GetTempPathAS(), cabName + ".cab");
                         lastTmpFile = cabTmp;
 
                         if (File.Exists(cabSrc))
@@ -780,10 +780,10 @@ namespace Bootstrapper
 
                 if (WizardFrame.installPresentations)
                 {
-                    foreach (string cabName1 in WizardFrame.presentationCabFiles)
+                    foreach (string cabName in WizardFrame.presentationCabFiles)
                     {
-                        string cabSrc = Path.Combine(cabPath, cabName1 + ".cab");
-                        string cabTmp = Path.Combine(WizardFrame.GetTempPathAS(), cabName1 + ".cab");
+                        string cabSrc = Path.Combine(cabPath, cabName + ".cab");
+                        string cabTmp = Path.Combine(WizardFrame.GetTempPathAS(), cabName + ".cab");
                         lastTmpFile = cabTmp;
 
                         if (File.Exists(cabSrc))
@@ -819,25 +819,25 @@ namespace Bootstrapper
         {
             try
             {
-                foreach (string cabName1 in WizardFrame.videoCabFilesHyd)
+                foreach (string cabName in WizardFrame.videoCabFilesHyd)
                 {
-                    string cabTmp = Path.Combine(WizardFrame.GetTempPathAS(), cabName1 + ".cab");
+                    string cabTmp = Path.Combine(WizardFrame.GetTempPathAS(), cabName + ".cab");
                     WizardFrame.DeleteFile(cabTmp);
                 }
-                foreach (string cabName1 in WizardFrame.videoCabFilesPneu)
+                foreach (string cabName in WizardFrame.videoCabFilesPneu)
                 {
-                    string cabTmp = Path.Combine(WizardFrame.GetTempPathAS(), cabName1 + ".cab");
+                    string cabTmp = Path.Combine(WizardFrame.GetTempPathAS(), cabName + ".cab");
                     WizardFrame.DeleteFile(cabTmp);
                 }
-                foreach (string cabName1 in WizardFrame.presentationCabFiles)
+                foreach (string cabName in WizardFrame.presentationCabFiles)
                 {
-                    string cabTmp = Path.Combine(WizardFrame.GetTempPathAS(), cabName1 + ".cab");
+                    string cabTmp = Path.Combine(WizardFrame.GetTempPathAS(), cabName + ".cab");
                     WizardFrame.DeleteFile(cabTmp);
                 }
 
                 // Setup-MSI loeschen
-                string msiFlFl = Path.Combine(WizardFrame.GetTempPathAS(), WizardFrame.msiFile);
-                WizardFrame.DeleteFile(msiFlFl);
+                string msiPath = Path.Combine(WizardFrame.GetTempPathAS(), WizardFrame.msiFile);
+                WizardFrame.DeleteFile(msiPath);
             }
             catch
             {
@@ -1166,10 +1166,10 @@ namespace Bootstrapper
 
 
             // installdir aus der Registry bestimmen
-            string fullESKey = @"HKEY_LOCAL_MACHINE\" + WizardFrame.regentryInstalldirKey;
+            string installdirKey = @"HKEY_LOCAL_MACHINE\" + WizardFrame.regentryInstalldirKey;
             try
             {
-                WizardFrame.installdir = (string)Registry.GetValue(fullESKey, WizardFrame.regentryInstalldirValueName, "");
+                WizardFrame.installdir = (string)Registry.GetValue(installdirKey, WizardFrame.regentryInstalldirValueName, "");
             }
             catch
             {
@@ -1184,10 +1184,10 @@ namespace Bootstrapper
                 }
             }
 
-            fullESKey = @"HKEY_CURRENT_USER\" + WizardFrame.regentryInstalldirKey;
+            installdirKey = @"HKEY_CURRENT_USER\" + WizardFrame.regentryInstalldirKey;
             try
             {
-                WizardFrame.installdir = (string)Registry.GetValue(fullESKey, WizardFrame.regentryInstalldirValueName, "");
+                WizardFrame.installdir = (string)Registry.GetValue(installdirKey, WizardFrame.regentryInstalldirValueName, "");
             }
             catch
             {
@@ -1228,16 +1228,16 @@ namespace Bootstrapper
             {
                 DateTime targetDate = System.IO.File.GetCreationTime(versionFilePath);
 
-                foreach (string relTargetPath1 in WizardFrame.checkDateFiles)
+                foreach (string relativePath in WizardFrame.checkDateFiles)
                 {
-                    string targetPath1 = WizardFrame.installdir + "\\" + relTargetPath1;
+                    string filePath = WizardFrame.installdir + "\\" + relativePath;
 
-                    if (File.Exists(targetPath1))
+                    if (File.Exists(filePath))
                     {
-                        DateTime targetDate1 = File.GetCreationTime(targetPath1);
-                        if (targetDate.Year != targetDate1.Year ||
-                           targetDate.Month != targetDate1.Month ||
-                           targetDate.Day != targetDate1.Day)
+                        DateTime fileDate = File.GetCreationTime(filePath);
+                        if (targetDate.Year != fileDate.Year ||
+                           targetDate.Month != fileDate.Month ||
+                           targetDate.Day != fileDate.Day)
                         {
                             return false;
                         }
@@ -1307,27 +1307,27 @@ namespace Bootstrapper
             try
             {
                 string commonProgramFilesX86 = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFilesX86);
-                string fileName1 = Path.Combine(commonProgramFilesX86, @"FluidTools\FTPreviewHandler.dll");
-                string fileName2 = Path.Combine(commonProgramFilesX86, @"FluidTools\RegisterPreviewHandler.exe");
+                string previewHandlerDll = Path.Combine(commonProgramFilesX86, @"FluidTools\FTPreviewHandler.dll");
+                string registerPreviewHandlerExe = Path.Combine(commonProgramFilesX86, @"FluidTools\RegisterPreviewHandler.exe");
 
                 // The helper is run with "unregister" and waited for before it is deleted, so the
                 // handler is unregistered before its DLL goes.
-                if (File.Exists(fileName2))
+                if (File.Exists(registerPreviewHandlerExe))
                 {
                     ProcessStartInfo info = new ProcessStartInfo();
                     info.CreateNoWindow = true;
                     info.UseShellExecute = true;
-                    info.FileName = fileName2;
+                    info.FileName = registerPreviewHandlerExe;
                     info.Arguments = "unregister";
                     using (Process reg = Process.Start(info))
                        reg.WaitForExit();
 
-                    File.Delete(fileName2);
+                    File.Delete(registerPreviewHandlerExe);
                 }
 
-                if (File.Exists(fileName1))
+                if (File.Exists(previewHandlerDll))
                 {
-                    File.Delete(fileName1);
+                    File.Delete(previewHandlerDll);
                 }
             }
             catch

@@ -437,18 +437,18 @@ namespace Bootstrapper
                 if (rootElement.Name != "installer")
                     return;
 
-                string version = rootElement.GetAttribute("version-file");
-                versionFileRelPath = version;
+                string value = rootElement.GetAttribute("version-file");
+                versionFileRelPath = value;
                 // The process name is the version file's name without extension. For example,
                 // "bin\App.exe" gives "App".
                 productProcessName = System.IO.Path.GetFileNameWithoutExtension(versionFileRelPath);
 
-                version = rootElement.GetAttribute("check-date-files");
-                if (!string.IsNullOrWhiteSpace(version))
+                value = rootElement.GetAttribute("check-date-files");
+                if (!string.IsNullOrWhiteSpace(value))
                 {
-                    version = version.Trim();
+                    value = value.Trim();
 
-                    string[] files = version.Split(new char[] { ' ' });
+                    string[] files = value.Split(new char[] { ' ' });
 
                     if (files != null)
                     {
@@ -506,43 +506,43 @@ namespace Bootstrapper
                 if (msiElement == null)
                     return;
 
-                version = msiElement.GetAttribute("num-of-logfile-lines");
-                if (!string.IsNullOrWhiteSpace(version))
+                value = msiElement.GetAttribute("num-of-logfile-lines");
+                if (!string.IsNullOrWhiteSpace(value))
                 {
-                    int nol = EvsaZa.Tools.String2Int(version);
+                    int lines = EvsaZa.Tools.String2Int(value);
 
-                    if (nol > 0)
-                        numOfMsiLogfileLines = nol;
+                    if (lines > 0)
+                        numOfMsiLogfileLines = lines;
                 }
 
-                version = msiElement.GetAttribute("dont-check-consisty");
-                if (!string.IsNullOrWhiteSpace(version))
+                value = msiElement.GetAttribute("dont-check-consisty");
+                if (!string.IsNullOrWhiteSpace(value))
                 {
-                    if (version.ToLower() == "true")
+                    if (value.ToLower() == "true")
                         checkConsistency = false;
                 }
 
-                version = msiElement.GetAttribute("video-cab-files-hyd");
-                if (!string.IsNullOrWhiteSpace(version))
+                value = msiElement.GetAttribute("video-cab-files-hyd");
+                if (!string.IsNullOrWhiteSpace(value))
                 {
                     // Cab lists may be separated by space, comma or semicolon. Adjacent separators
                     // produce empty entries, which still count towards the length tested below.
-                    videoCabFilesHyd = version.Split(new char[] { ' ', ',', ';' });
+                    videoCabFilesHyd = value.Split(new char[] { ' ', ',', ';' });
                 }
                 // Videos are offered only when at least one cab file is listed.
                 installHydVideos = videoCabFilesHyd.Length != 0;
 
-                version = msiElement.GetAttribute("video-cab-files-pneu");
-                if (!string.IsNullOrWhiteSpace(version))
+                value = msiElement.GetAttribute("video-cab-files-pneu");
+                if (!string.IsNullOrWhiteSpace(value))
                 {
-                    videoCabFilesPneu = version.Split(new char[] { ' ', ',', ';' });
+                    videoCabFilesPneu = value.Split(new char[] { ' ', ',', ';' });
                 }
                 installPneuVideos = videoCabFilesPneu.Length != 0;
 
-                version = msiElement.GetAttribute("presentation-cab-files");
-                if (!string.IsNullOrWhiteSpace(version))
+                value = msiElement.GetAttribute("presentation-cab-files");
+                if (!string.IsNullOrWhiteSpace(value))
                 {
-                    presentationCabFiles = version.Split(new char[] { ' ', ',', ';' });
+                    presentationCabFiles = value.Split(new char[] { ' ', ',', ';' });
                 }
                 installPresentations = presentationCabFiles.Length != 0;
 
@@ -552,48 +552,48 @@ namespace Bootstrapper
                     if (node.Name == "package")
                     {
                         System.Xml.XmlElement packageElement = (System.Xml.XmlElement)node;
-                        version = packageElement.GetAttribute("language");
-                        if (!string.IsNullOrWhiteSpace(version))
+                        value = packageElement.GetAttribute("language");
+                        if (!string.IsNullOrWhiteSpace(value))
                         {
-                            msiLanguages.Add(version);
+                            msiLanguages.Add(value);
                         }
                     }
                 }
 
-                version = msiElement.GetAttribute("install-dir");
-                if (!string.IsNullOrWhiteSpace(version))
+                value = msiElement.GetAttribute("install-dir");
+                if (!string.IsNullOrWhiteSpace(value))
                 {
-                    msiInstallDir = version;
+                    msiInstallDir = value;
                 }
 
                 System.Xml.XmlElement outputElement = (System.Xml.XmlElement)msiElement.SelectSingleNode("output");
                 if (outputElement == null)
                     return;
 
-                version = outputElement.GetAttribute("file");
-                if (!string.IsNullOrWhiteSpace(version))
+                value = outputElement.GetAttribute("file");
+                if (!string.IsNullOrWhiteSpace(value))
                 {
-                    msiFile = version;
+                    msiFile = value;
                 }
 
                 System.Xml.XmlElement bootstrapperElement = (System.Xml.XmlElement)rootElement.SelectSingleNode("bootstrapper");
                 if (bootstrapperElement == null)
                     return;
 
-                version = bootstrapperElement.GetAttribute("hardware-fingerprint-version");
-                if (!string.IsNullOrWhiteSpace(version))
+                value = bootstrapperElement.GetAttribute("hardware-fingerprint-version");
+                if (!string.IsNullOrWhiteSpace(value))
                 {
-                    int hfp = EvsaZa.Tools.String2Int(version);
-                    if (hfp > 0)
+                    int fingerprintVersion = EvsaZa.Tools.String2Int(value);
+                    if (fingerprintVersion > 0)
                     {
-                        hardwareFingerprintVersion = hfp;
+                        hardwareFingerprintVersion = fingerprintVersion;
                     }
                 }
 
-                version = bootstrapperElement.GetAttribute("use-activation-wizard");
-                if (!string.IsNullOrWhiteSpace(version))
+                value = bootstrapperElement.GetAttribute("use-activation-wizard");
+                if (!string.IsNullOrWhiteSpace(value))
                 {
-                    if (version.ToLower() == "true")
+                    if (value.ToLower() == "true")
                         useActivationWizard = true;
                 }
                
@@ -603,16 +603,16 @@ namespace Bootstrapper
                 if (registryInstalldirElement == null)
                     return;
 
-                version = registryInstalldirElement.GetAttribute("key");
-                if (!string.IsNullOrWhiteSpace(version))
+                value = registryInstalldirElement.GetAttribute("key");
+                if (!string.IsNullOrWhiteSpace(value))
                 {
-                    regentryInstalldirKey = version;
+                    regentryInstalldirKey = value;
                 }
 
-                version = registryInstalldirElement.GetAttribute("value-name");
-                if (!string.IsNullOrWhiteSpace(version))
+                value = registryInstalldirElement.GetAttribute("value-name");
+                if (!string.IsNullOrWhiteSpace(value))
                 {
-                    regentryInstalldirValueName = version;
+                    regentryInstalldirValueName = value;
                 }
 
                 System.Xml.XmlElement pagesElement = (System.Xml.XmlElement)bootstrapperElement.SelectSingleNode("pages");
@@ -634,10 +634,10 @@ namespace Bootstrapper
                     installLicenseServerTaskAvailable = false;
                     return;
                 }
-                version = codemeterElement.GetAttribute("version-min");
-                if (!string.IsNullOrWhiteSpace(version))
+                value = codemeterElement.GetAttribute("version-min");
+                if (!string.IsNullOrWhiteSpace(value))
                 {
-                    string[] levels = version.Split(new char[] { '.' });
+                    string[] levels = value.Split(new char[] { '.' });
                     if (levels != null && levels.Length >= 2)
                     {
                         int number = EvsaZa.Tools.String2Int(levels[0]);
@@ -946,11 +946,11 @@ namespace Bootstrapper
 
             // first check if the help pdf is embedded 
             // if not then we don't show the help button and don't assign a helpDelegate to the help button of this form
-            using (Stream strmCd = GetEmbeddedFileStream("setup_help_de.pdf"))
+            using (Stream embeddedStream = GetEmbeddedFileStream("setup_help_de.pdf"))
             {
                 // Resources of 100 bytes or less are treated as absent. The German help file
                 // decides whether the help button appears at all.
-                isHelpPdfEmbedded = strmCd != null && strmCd.Length > 100;
+                isHelpPdfEmbedded = embeddedStream != null && embeddedStream.Length > 100;
 
                 if (isHelpPdfEmbedded) // if there is a help file in the embedded ressources, we activate the HelpButton
                 {
@@ -1222,9 +1222,9 @@ namespace Bootstrapper
 
 
                 long embeddedFileLength = -1;
-                using (Stream strmCd = WizardFrame.GetEmbeddedFileStream("CodeMeterRuntime.exe"))
+                using (Stream embeddedStream = WizardFrame.GetEmbeddedFileStream("CodeMeterRuntime.exe"))
                 {
-                    embeddedFileLength = strmCd.Length;
+                    embeddedFileLength = embeddedStream.Length;
 
                     // Twice the payload plus about 10 MB must be free. For example, a 50 MB
                     // installer needs 110 MB.
@@ -1237,8 +1237,8 @@ namespace Bootstrapper
                     // below 2 GB.
                     using (FileStream fileStm = System.IO.File.Create(fileName, (int)embeddedFileLength))
                     {
-                        strmCd.Seek(0, SeekOrigin.Begin);
-                        strmCd.CopyTo(fileStm);
+                        embeddedStream.Seek(0, SeekOrigin.Begin);
+                        embeddedStream.CopyTo(fileStm);
                     }
                 }
 
@@ -1318,9 +1318,9 @@ namespace Bootstrapper
                 long localDriveTotalFreeSpace = EvsaZa.Tools.GetLocalDriveTotalFreeSpace(fileName.Substring(0, 1));
 
                 long embeddedFileLength = -1;
-                using (Stream strmCd = WizardFrame.GetEmbeddedFileStream("setup_usb.exe"))
+                using (Stream embeddedStream = WizardFrame.GetEmbeddedFileStream("setup_usb.exe"))
                 {
-                    embeddedFileLength = strmCd.Length;
+                    embeddedFileLength = embeddedStream.Length;
 
                     if (2 * embeddedFileLength + neededDiskSpace > localDriveTotalFreeSpace)
                     {
@@ -1329,8 +1329,8 @@ namespace Bootstrapper
 
                     using (FileStream fileStm = System.IO.File.Create(fileName, (int)embeddedFileLength))
                     {
-                        strmCd.Seek(0, SeekOrigin.Begin);
-                        strmCd.CopyTo(fileStm);
+                        embeddedStream.Seek(0, SeekOrigin.Begin);
+                        embeddedStream.CopyTo(fileStm);
                     }
                 }
 
@@ -1381,9 +1381,9 @@ namespace Bootstrapper
                 long localDriveTotalFreeSpace = EvsaZa.Tools.GetLocalDriveTotalFreeSpace(fileName.Substring(0, 1));
 
                 long embeddedFileLength = -1;
-                using (Stream strmCd = WizardFrame.GetEmbeddedFileStream("OPC UA Local Discovery Server.exe"))
+                using (Stream embeddedStream = WizardFrame.GetEmbeddedFileStream("OPC UA Local Discovery Server.exe"))
                 {
-                    embeddedFileLength = strmCd.Length;
+                    embeddedFileLength = embeddedStream.Length;
 
                     if (2 * embeddedFileLength + neededDiskSpace > localDriveTotalFreeSpace)
                     {
@@ -1392,8 +1392,8 @@ namespace Bootstrapper
 
                     using (FileStream fileStm = System.IO.File.Create(fileName, (int)embeddedFileLength))
                     {
-                        strmCd.Seek(0, SeekOrigin.Begin);
-                        strmCd.CopyTo(fileStm);
+                        embeddedStream.Seek(0, SeekOrigin.Begin);
+                        embeddedStream.CopyTo(fileStm);
                     }
                 }
 
@@ -1829,24 +1829,24 @@ namespace Bootstrapper
 
                 string pdfFilePath = Path.GetFullPath(WizardFrame.GetTempPathAS() + "setup.pdf");
 
-                using (Stream strmCd = GetEmbeddedFileStream(fileName))
+                using (Stream embeddedStream = GetEmbeddedFileStream(fileName))
                 {
-                    if (strmCd != null && strmCd.Length > 100)
+                    if (embeddedStream != null && embeddedStream.Length > 100)
                     {
-                        using (FileStream fileStm = System.IO.File.Create(pdfFilePath, (int)strmCd.Length))
+                        using (FileStream fileStm = System.IO.File.Create(pdfFilePath, (int)embeddedStream.Length))
                         {
-                            strmCd.Seek(0, SeekOrigin.Begin);
-                            strmCd.CopyTo(fileStm);
+                            embeddedStream.Seek(0, SeekOrigin.Begin);
+                            embeddedStream.CopyTo(fileStm);
                         }
                     }
                     else // use default help en-us
                     {
-                        using (Stream strmCd2 = GetEmbeddedFileStream("setup_help_enus.pdf"))
+                        using (Stream englishHelpStream = GetEmbeddedFileStream("setup_help_enus.pdf"))
                         {
-                            using (FileStream fileStm = System.IO.File.Create(pdfFilePath, (int)strmCd2.Length))
+                            using (FileStream fileStm = System.IO.File.Create(pdfFilePath, (int)englishHelpStream.Length))
                             {
-                                strmCd2.Seek(0, SeekOrigin.Begin);
-                                strmCd2.CopyTo(fileStm);
+                                englishHelpStream.Seek(0, SeekOrigin.Begin);
+                                englishHelpStream.CopyTo(fileStm);
                             }
                         }
                     }
@@ -2017,7 +2017,7 @@ namespace Bootstrapper
 
         #endregion
 
-        #region protected, public voids (Ã¼ber Alt+Shift+f aufzurufen)
+        #region protected, public voids (über Alt+Shift+f aufzurufen)
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))

@@ -14,7 +14,7 @@ using Xunit;
 namespace Bootstrapper.Tests
 {
     /// <summary>
-    /// The rules that the jobs rest on, part by part.
+    /// The rules that the wizard and the silent setup rest on, part by part.
     /// </summary>
     public class PartsTests
     {

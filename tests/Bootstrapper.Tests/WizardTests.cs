@@ -8,7 +8,7 @@ using Xunit;
 namespace Bootstrapper.Tests
 {
     /// <summary>
-    /// The wizard's jobs, clicked through as a user does (see Scenarios), each on a machine of its own.
+    /// What the wizard does, clicked through as a user does it (see Scenarios), each on a machine of its own.
     /// </summary>
     public class WizardTests
     {

@@ -1514,14 +1514,14 @@ namespace Bootstrapper
 
         static void DetermineInstallationTypeOfInstalledProduct()
         {
-            bool insToolInfo = false;
+            bool assignmentTypeRead = false;
             string assignmentType;
             // This runs only when the product GUID is already known to Windows Installer. It must
             // come after DetermineDefaultInstallDirectories, because it probes the registry
             // folders that method fills.
             if (MSI.MsiGetProductInfo(productGuid, MSI.INSTALLPROPERTY_ASSIGNMENTTYPE, out assignmentType) == MSI.ERROR_CODE.ERROR_SUCCESS)
             {
-                insToolInfo = true;
+                assignmentTypeRead = true;
                 // Assignment type "0" is a per-user install, and any other value is treated as all
                 // users. This overrides the value given by the command line or the default.
                 allUsersInstallation = assignmentType != "0";
@@ -1562,7 +1562,7 @@ namespace Bootstrapper
                         {
                             // Windows Installer's assignment type takes precedence. The per-user
                             // guess from the folder is applied only when that query failed.
-                            if (!insToolInfo)
+                            if (!assignmentTypeRead)
                                 allUsersInstallation = false;
                             dirOfInstalledProduct = defaultInstalldirRegCurrentUser;
                             return;
